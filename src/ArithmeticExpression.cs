@@ -52,8 +52,8 @@ namespace Valbefen.Math
    new ClsPhrase(enumPhraseType.YunCuanFu, "arcch", 4, 1, null, new ClsPhrase.p_calculate(fun_arcch)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "arcth", 4, 1, null, new ClsPhrase.p_calculate(fun_arcth)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "abs", 4, 1, null, new ClsPhrase.p_calculate(fun_abs)),
-   new ClsPhrase(enumPhraseType.YunCuanFu, "gamma", 4, 1, null, new ClsPhrase.p_calculate(fun_Gamma)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "gammaln", 4, 1, null, new ClsPhrase.p_calculate(fun_GammaLn)),
+   new ClsPhrase(enumPhraseType.YunCuanFu, "gamma", 4, 1, null, new ClsPhrase.p_calculate(fun_Gamma)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "factorialln", 4, 1, null, new ClsPhrase.p_calculate(fun_FactorialLn)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "ln", 5, 1, null, new ClsPhrase.p_calculate(fun_ln)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "lg", 5, 1, null, new ClsPhrase.p_calculate(fun_lg)),
@@ -64,9 +64,6 @@ namespace Valbefen.Math
    new ClsPhrase(enumPhraseType.YunCuanFu, "^", 6, 2, null, new ClsPhrase.p_calculate(fun_pow)), 
    new ClsPhrase(enumPhraseType.YunCuanFu, "!", 6, 1, null, new ClsPhrase.p_calculate(fun_Factorial))
    };
-   // arrClsPhrase is static but filled per instance. Its delegates bind to the most recently
-   // constructed instance, so that instance's JiaoDuDanWei decides how angles are read for every
-   // caller.
    arrClsPhrase = t;
   }
   private static bool _isReal = true;
@@ -163,9 +160,9 @@ namespace Valbefen.Math
          }
          catch (System.Exception te)
          {
-          // The exception from popping an empty Stack is detected by comparing its message text,
-          // which is localized, and is turned into a "missing operand" message for this operator.
-          if (te.Message == "堆栈为空。")
+          // Popping an empty Stack throws InvalidOperationException, which is turned into a
+          // "missing operand" message for this operator.
+          if (te is InvalidOperationException)
           {
            throw new System.Exception(p_a.StrRegex + "找不到操作数");
           }
@@ -184,7 +181,7 @@ namespace Valbefen.Math
          }
          catch (System.Exception te)
          {
-          if (te.Message == "堆栈为空。")
+          if (te is InvalidOperationException)
           {
            throw new System.Exception(p_a.StrRegex + "找不到操作数");
           }
@@ -825,7 +822,7 @@ namespace Valbefen.Math
   };
 
   //算术运算符数组
-  private static ClsPhrase[] arrClsPhrase;
+  private ClsPhrase[] arrClsPhrase;
  }
 
   public class ExpressionException : Exception
