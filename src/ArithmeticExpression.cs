@@ -76,7 +76,7 @@ namespace Valbefen.Math
   {
    try
    {
-    expr.ToLower().Trim().Replace(" ", string.Empty);
+    expr = expr.ToLower().Trim().Replace(" ", string.Empty);
     Stack Stack1 = ConvertExprBack(expr);
     Complex d = Calc_ExprBack(Stack1);
     return d.Real;
@@ -89,7 +89,7 @@ namespace Valbefen.Math
 
   public string Eval(string expr)
   {
-    expr.ToLower().Trim().Replace(" ", string.Empty);
+    expr = expr.ToLower().Trim().Replace(" ", string.Empty);
     Stack Stack1 = ConvertExprBack(expr);
     Complex d = Calc_ExprBack(Stack1);
     // The result is stored as ANS before formatting, so the next expression can refer to it.
@@ -195,7 +195,7 @@ namespace Valbefen.Math
       }
      }
     }
-    // More than one value left over means operands had no operator between them, as in "2 3".
+    // More than one value left over means operands had no operator between them, as in "(2)(3)".
     if (st2.Count > 1)
     {
      throw new System.Exception(" 输入的算术表达式有误");
@@ -255,6 +255,13 @@ namespace Valbefen.Math
    {
     //取表达式的某一字符
     char tempchar1 = expr[i];
+    // A sign '-' directly before '(' or a variable or constant has no digits to join, so it becomes
+    // -1 times what follows, the '*' binding as tightly as the sign of a number ("-(2+3)" gives -5).
+    if (now == DFAState.S1 && expr.Substring(Stackofhan, i - Stackofhan) == "-" && (tempchar1 == '(' || checkVarAndConst(expr, i)))
+    {
+     Stack1.Push(new ClsPhrase(enumPhraseType.number, "", 0, 0, new Complex(-1, 0), null));
+     Stack2.Push(new ClsPhrase(enumPhraseType.YunCuanFu, "*", 6, 2, null, new ClsPhrase.p_calculate(fun_mutiple)));
+    }
     //如果是数字，或负号（- 可能是操作符或标识为负数），则放入token栈；
     if ((char.IsDigit(tempchar1) || tempchar1 == '@') ||
      ((tempchar1 == '-') && (now != DFAState.S5) && (now != DFAState.S1) && (now != DFAState.S2) && (now != DFAState.S3) && (now != DFAState.S7)) ||    //-作为延用于负号时
@@ -394,8 +401,9 @@ namespace Valbefen.Math
       int len = arrClsPhrase[j].StrRegex.Length;
       if (i + len <= expr.Length && arrClsPhrase[j].StrRegex.ToUpper() == expr.Substring(i, len).ToUpper())
       {
-       //比较运算符优先级
+       //比较运算符优先级；前缀函数的操作数还没读到，不弹出任何运算符（"!" 是后缀）
        while (Stack2.Count > 0 &&
+        (arrClsPhrase[j].OperandType == 2 || arrClsPhrase[j].StrRegex == "!") &&
         ((ClsPhrase)Stack2.Peek()).PhraseType != enumPhraseType.leftbracket &&   //Stack2为左定界符
         arrClsPhrase[j].OperatorPriority <= ((ClsPhrase)Stack2.Peek()).OperatorPriority
          )
@@ -478,6 +486,12 @@ namespace Valbefen.Math
    {
     return 1;
    }
+   // 171! already exceeds double, so a larger i gives Infinity (NaN stays NaN) without recursing
+   // once per unit, which would overflow the stack.
+   if (i > 171 || double.IsNaN(i))
+   {
+    return i * double.PositiveInfinity;
+   }
     return i * Factorial(i - 1);
   }
 
@@ -532,7 +546,8 @@ namespace Valbefen.Math
   {
    if (c1.Imaginary == 0)
    {
-    return (new Complex(System.Math.Pow(c1.Real,1.0/3.0), 0));
+    // Pow gives NaN for a negative base, so the root of |x| takes the sign of x: cbrt -8 is -2.
+    return (new Complex(System.Math.Sign(c1.Real) * System.Math.Pow(System.Math.Abs(c1.Real),1.0/3.0), 0));
    }
    else
    {

@@ -26,6 +26,9 @@ namespace Valbefen.Math.Tests
    Assert.Equal("120", a.Eval("5!"));
    Assert.Equal("5", a.Eval("10-3-2"));
    Assert.Equal("-2", a.Eval("-5+3"));
+   Assert.Equal("5", a.Eval(" 8 - 3 "));
+   Assert.Equal("-5", a.Eval("-(2+3)"));
+   Assert.Equal("4", a.Eval("2^sqrt(4)"));
   }
 
   [Fact]
@@ -64,6 +67,7 @@ namespace Valbefen.Math.Tests
    ArithmeticExpression a = new ArithmeticExpression();
    Assert.Equal(1, a.Eval2("1+2i"));
    Assert.Equal(0, a.Eval2("1..2"));
+   Assert.Equal(5, a.Eval2("8 - 3"));
   }
 
   [Fact]
@@ -79,6 +83,7 @@ namespace Valbefen.Math.Tests
    ArithmeticExpression a = new ArithmeticExpression();
    ArithmeticExpression.SetVar("AX", 5);
    Assert.Equal("10", a.Eval("ax*2"));
+   Assert.Equal("-10", a.Eval("-ax*2"));
    Assert.Equal(new Complex(5, 0), ArithmeticExpression.getVarAndConst("ax"));
    a.Eval("6*7");
    Assert.Equal("43", a.Eval("ans+1"));
@@ -93,11 +98,20 @@ namespace Valbefen.Math.Tests
   }
 
   [Fact]
+  public void CubeRootAndFactorialStayReal()
+  {
+   ArithmeticExpression a = new ArithmeticExpression();
+   Assert.Equal("-2", a.Eval("cbrt(-8)"));
+   Assert.Equal(double.PositiveInfinity, a.Eval2("10000000!"));
+   Assert.Equal(double.NaN, a.Eval2("sqrt(-1)!"));
+  }
+
+  [Fact]
   public void BadExpressionsThrowTheirMessages()
   {
    Assert.Contains("出现2个小数点", Error("1..2"));
    Assert.Equal("从1位开始的\"foo \"不能识别", Error("foo"));
-   Assert.Equal(" 输入的算术表达式有误", Error("2 3"));
+   Assert.Equal(" 输入的算术表达式有误", Error("(2)(3)"));
   }
 
   [Fact]
