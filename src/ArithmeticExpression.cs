@@ -34,7 +34,7 @@ namespace Valbefen.Math
    ClsPhrase[] t = new ClsPhrase[] {
    new ClsPhrase(enumPhraseType.YunCuanFu, "+", 1, 2, null, new ClsPhrase.p_calculate(fun_plus)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "-", 1, 2, null, new ClsPhrase.p_calculate(fun_minus)),
-   new ClsPhrase(enumPhraseType.YunCuanFu, "*", 2, 2, null, new ClsPhrase.p_calculate(fun_mutiple)),
+   new ClsPhrase(enumPhraseType.YunCuanFu, "*", 2, 2, null, new ClsPhrase.p_calculate(fun_multiply)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "/", 2, 2, null, new ClsPhrase.p_calculate(fun_divide)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "%", 2, 2, null, new ClsPhrase.p_calculate(fun_mod)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "sinh", 4, 1, null, new ClsPhrase.p_calculate(fun_sinh)),
@@ -207,12 +207,12 @@ namespace Valbefen.Math
 
    private bool checkVarAndConst(string str, int i)
    {
-    for (int j = 0; j < arrClsPhrase2.Length; j++)
+    for (int j = 0; j < arrVarAndConst.Length; j++)
     {
-     int l = arrClsPhrase2[j].StrRegex.Length;
+     int l = arrVarAndConst[j].StrRegex.Length;
      try
      {
-      if (arrClsPhrase2[j].StrRegex.ToLower() == str.Substring(i, l))
+      if (arrVarAndConst[j].StrRegex.ToLower() == str.Substring(i, l))
       {
        return true;
       }
@@ -244,7 +244,7 @@ namespace Valbefen.Math
    Stack Stack2 = new Stack();
 
    //重要变量
-   int Stackofhan = 0;
+   int numberStart = 0;
 
    //状态设置为初始态
    DFAState now = DFAState.S0;
@@ -257,22 +257,22 @@ namespace Valbefen.Math
     char tempchar1 = expr[i];
     // A sign '-' directly before '(' or a variable or constant has no digits to join, so it becomes
     // -1 times what follows, the '*' binding as tightly as the sign of a number ("-(2+3)" gives -5).
-    if (now == DFAState.S1 && expr.Substring(Stackofhan, i - Stackofhan) == "-" && (tempchar1 == '(' || checkVarAndConst(expr, i)))
+    if (now == DFAState.S1 && expr.Substring(numberStart, i - numberStart) == "-" && (tempchar1 == '(' || checkVarAndConst(expr, i)))
     {
      Stack1.Push(new ClsPhrase(enumPhraseType.number, "", 0, 0, new Complex(-1, 0), null));
-     Stack2.Push(new ClsPhrase(enumPhraseType.YunCuanFu, "*", 6, 2, null, new ClsPhrase.p_calculate(fun_mutiple)));
+     Stack2.Push(new ClsPhrase(enumPhraseType.YunCuanFu, "*", 6, 2, null, new ClsPhrase.p_calculate(fun_multiply)));
     }
     //如果是数字，或负号（- 可能是操作符或标识为负数），则放入token栈；
     if ((char.IsDigit(tempchar1) || tempchar1 == '@') ||
      ((tempchar1 == '-') && (now != DFAState.S5) && (now != DFAState.S1) && (now != DFAState.S2) && (now != DFAState.S3) && (now != DFAState.S7)) ||    //-作为延用于负号时
      ((tempchar1 == '-') && (i == 0)))//表达式是以-开始的
     {
-     // While a number is still being read, further digits keep the start index Stackofhan
+     // While a number is still being read, further digits keep the start index numberStart
      // unchanged.
      if (now != DFAState.S1 && now != DFAState.S2)
      {
       now = DFAState.S1;
-      Stackofhan = i;
+      numberStart = i;
      }
     }
     //点号也允许，是由于处理0.5,.5 出现的字符
@@ -285,7 +285,7 @@ namespace Valbefen.Math
      }
      else if (now == DFAState.S2)
      {
-      throw new System.Exception("浮点数" + expr.Substring(Stackofhan) + "出现2个小数点");
+      throw new System.Exception("浮点数" + expr.Substring(numberStart) + "出现2个小数点");
      }
     }
     else if (tempchar1 == 'i')                                    //复数后处理i
@@ -297,14 +297,14 @@ namespace Valbefen.Math
      {
       try
       {
-       double temp = System.Convert.ToDouble(expr.Substring(Stackofhan, i - Stackofhan).Replace('@', '-'));
+       double temp = System.Convert.ToDouble(expr.Substring(numberStart, i - numberStart).Replace('@', '-'));
        Complex j = new Complex(0, temp);
        ClsPhrase p_b = new ClsPhrase(enumPhraseType.number, "", 0, 0, j, null);
        Stack1.Push(p_b);
       }
       catch (System.Exception te)
       {
-       throw new System.Exception(expr.Substring(Stackofhan, i - Stackofhan + 1) + "不能解释，" + te.Message);
+       throw new System.Exception(expr.Substring(numberStart, i - numberStart + 1) + "不能解释，" + te.Message);
       }
 
       now = DFAState.S3;
@@ -327,14 +327,14 @@ namespace Valbefen.Math
      {
       try
       {
-       double temp = System.Convert.ToDouble(expr.Substring(Stackofhan, i - Stackofhan).Replace('@', '-'));
+       double temp = System.Convert.ToDouble(expr.Substring(numberStart, i - numberStart).Replace('@', '-'));
        Complex j = new Complex(temp, 0);
        ClsPhrase p_b = new ClsPhrase(enumPhraseType.number, "", 0, 0, j, null);
        Stack1.Push(p_b);
       }
       catch (System.Exception te)
       {
-       throw new System.Exception(expr.Substring(Stackofhan, i - Stackofhan) + "不能解释，" + te.Message);
+       throw new System.Exception(expr.Substring(numberStart, i - numberStart) + "不能解释，" + te.Message);
       }
      }
 
@@ -357,16 +357,16 @@ namespace Valbefen.Math
     else if (checkVarAndConst(expr, i))
     {
      now = DFAState.S5;
-     for (int j = 0; j < arrClsPhrase2.Length; j++)
+     for (int j = 0; j < arrVarAndConst.Length; j++)
      {
-      int len = arrClsPhrase2[j].StrRegex.Length;
+      int len = arrVarAndConst[j].StrRegex.Length;
       try
       {
-       if (arrClsPhrase2[j].StrRegex.ToLower() == expr.Substring(i, len))
+       if (arrVarAndConst[j].StrRegex.ToLower() == expr.Substring(i, len))
        {
         // The copy takes the variable's value at parse time, so a later SetVar does not change a
         // stack that has already been converted.
-        Stack1.Push(arrClsPhrase2[j].DeepCopy());
+        Stack1.Push(arrVarAndConst[j].DeepCopy());
         i += len - 1;
         break;
        }
@@ -382,14 +382,14 @@ namespace Valbefen.Math
      {
       try
       {
-       double temp = System.Convert.ToDouble(expr.Substring(Stackofhan, i - Stackofhan).Replace('@', '-'));
+       double temp = System.Convert.ToDouble(expr.Substring(numberStart, i - numberStart).Replace('@', '-'));
        Complex j = new Complex(temp, 0);
        ClsPhrase p_b = new ClsPhrase(enumPhraseType.number, "", 0, 0, j, null);
        Stack1.Push(p_b);
       }
       catch (System.Exception te)
       {
-       throw new System.Exception(expr.Substring(Stackofhan, i - Stackofhan) + "不能解释，" + te.Message);
+       throw new System.Exception(expr.Substring(numberStart, i - numberStart) + "不能解释，" + te.Message);
       }
       now = DFAState.S0;
      }
@@ -448,14 +448,14 @@ namespace Valbefen.Math
   //获得变量或常量的值
   public static Complex getVarAndConst(string strVarName)
   {
-   for (int j = 0; j < arrClsPhrase2.Length; j++)
+   for (int j = 0; j < arrVarAndConst.Length; j++)
    {
-    int l = arrClsPhrase2[j].StrRegex.Length;
+    int l = arrVarAndConst[j].StrRegex.Length;
     try
     {
-     if (arrClsPhrase2[j].StrRegex.ToLower() == strVarName.ToLower())
+     if (arrVarAndConst[j].StrRegex.ToLower() == strVarName.ToLower())
      {
-      return (Complex)arrClsPhrase2[j].Value;
+      return (Complex)arrVarAndConst[j].Value;
      }
     }
     catch (System.Exception) { }
@@ -465,14 +465,14 @@ namespace Valbefen.Math
   //设置变量或常量的值
   public static void SetVar(string strVarName, Complex complex)
   {
-   for (int j = 0; j < arrClsPhrase2.Length; j++)
+   for (int j = 0; j < arrVarAndConst.Length; j++)
    {
-    int l = arrClsPhrase2[j].StrRegex.Length;
+    int l = arrVarAndConst[j].StrRegex.Length;
     try
     {
-     if (arrClsPhrase2[j].StrRegex.ToLower() == strVarName.ToLower())
+     if (arrVarAndConst[j].StrRegex.ToLower() == strVarName.ToLower())
      {
-      arrClsPhrase2[j].Value =  complex;
+      arrVarAndConst[j].Value =  complex;
      }
     }
     catch (System.Exception) { }
@@ -505,7 +505,7 @@ namespace Valbefen.Math
    return (c2 - c1);
   }
 
-  private Complex fun_mutiple(Complex c1, Complex c2)
+  private Complex fun_multiply(Complex c1, Complex c2)
   {
    return (c1 * c2);
   }
@@ -824,7 +824,7 @@ namespace Valbefen.Math
 
 
   //常数与变量
-  private static ClsPhrase[] arrClsPhrase2 = new ClsPhrase[] {
+  private static ClsPhrase[] arrVarAndConst = new ClsPhrase[] {
    new ClsPhrase(enumPhraseType.number, "AX", 7, 0, new Complex(0, 0), null),
    new ClsPhrase(enumPhraseType.number, "BX", 7, 0, new Complex(0, 0), null),
    new ClsPhrase(enumPhraseType.number, "CX", 7, 0, new Complex(0, 0), null),
@@ -859,7 +859,7 @@ namespace Valbefen.Math
   /// </summary>
   class ClsPhrase
   {
-   private enumPhraseType _PhraseTypee;
+   private enumPhraseType _PhraseType;
 
    private object _value;
 
@@ -909,11 +909,11 @@ namespace Valbefen.Math
   {
    get
    {
-    return _PhraseTypee;
+    return _PhraseType;
    }
    set
    {
-    _PhraseTypee = value;
+    _PhraseType = value;
    }
   }
 
