@@ -654,7 +654,7 @@ namespace Valbefen.Math
     }
     else
     {
-     return (Complex.Sin((Complex)(c1 * System.Math.PI / 180)));
+     return (Complex.Sin(c1 * System.Math.PI / 180));
     }
    }
    else
@@ -687,7 +687,7 @@ namespace Valbefen.Math
    }
    else if (JiaoDuDanWei == enumJiaoDuDanWei.JiaoDu)
    {
-    return (Complex.Tan((Complex)(c1 * System.Math.PI / 180)));
+    return (Complex.Tan(c1 * System.Math.PI / 180));
    }
    else
    {
@@ -775,11 +775,11 @@ namespace Valbefen.Math
    {
     // Computed as π/2 − atan(x). In degree mode the result is then converted to degrees, so actg 1
     // gives 45.
-    return ((Complex)(System.Math.PI / 2 -( Complex.Atan(c1))));
+    return (System.Math.PI / 2 -( Complex.Atan(c1)));
    }
    else if (JiaoDuDanWei == enumJiaoDuDanWei.JiaoDu)
    {
-    return ((Complex)((System.Math.PI / 2 -( Complex.Atan(c1))) / System.Math.PI * 180));
+    return ((System.Math.PI / 2 -( Complex.Atan(c1))) / System.Math.PI * 180);
    }
    else
    {
