@@ -31,7 +31,7 @@ namespace Valbefen.Math
 
   public ArithmeticExpression()
   {
-   ClsPhrase[] t = new ClsPhrase[] {
+   arrClsPhrase = new ClsPhrase[] {
    new ClsPhrase(enumPhraseType.YunCuanFu, "+", 1, 2, null, new ClsPhrase.p_calculate(fun_plus)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "-", 1, 2, null, new ClsPhrase.p_calculate(fun_minus)),
    new ClsPhrase(enumPhraseType.YunCuanFu, "*", 2, 2, null, new ClsPhrase.p_calculate(fun_multiply)),
@@ -64,7 +64,6 @@ namespace Valbefen.Math
    new ClsPhrase(enumPhraseType.YunCuanFu, "^", 6, 2, null, new ClsPhrase.p_calculate(fun_pow)), 
    new ClsPhrase(enumPhraseType.YunCuanFu, "!", 6, 1, null, new ClsPhrase.p_calculate(fun_Factorial))
    };
-   arrClsPhrase = t;
   }
   private static bool _isReal = true;
   
@@ -96,8 +95,7 @@ namespace Valbefen.Math
     SetVar("ANS", d);
     if (d.Imaginary == 0)//不含有虚数
     {
-     double t = d.Real;
-     return t.ToString();
+     return d.Real.ToString();
     }
     else//含有虚数
     {
@@ -137,11 +135,10 @@ namespace Valbefen.Math
    /// </summary>
    public Complex Calc_ExprBack(Stack Stack1)
    {
-    Stack st1 = Stack1;
     Stack st2 = new Stack();
-    while (st1.Count > 0)
+    while (Stack1.Count > 0)
     {
-     ClsPhrase p_a = (ClsPhrase)st1.Pop();
+     ClsPhrase p_a = (ClsPhrase)Stack1.Pop();
 
      if (p_a.PhraseType == enumPhraseType.number)
      {
@@ -298,9 +295,7 @@ namespace Valbefen.Math
       try
       {
        double temp = System.Convert.ToDouble(expr.Substring(numberStart, i - numberStart).Replace('@', '-'));
-       Complex j = new Complex(0, temp);
-       ClsPhrase p_b = new ClsPhrase(enumPhraseType.number, "", 0, 0, j, null);
-       Stack1.Push(p_b);
+       Stack1.Push(new ClsPhrase(enumPhraseType.number, "", 0, 0, new Complex(0, temp), null));
       }
       catch (System.Exception te)
       {
@@ -313,9 +308,7 @@ namespace Valbefen.Math
     //左定界符
     else if (tempchar1 == '(')
     {
-     now = DFAState.S0;
-     ClsPhrase t = new ClsPhrase(enumPhraseType.leftbracket, "", 0, 0, null, null);
-     Stack2.Push(t);
+     Stack2.Push(new ClsPhrase(enumPhraseType.leftbracket, "", 0, 0, null, null));
      now = DFAState.S6;
     }
     //右定界符
@@ -328,9 +321,7 @@ namespace Valbefen.Math
       try
       {
        double temp = System.Convert.ToDouble(expr.Substring(numberStart, i - numberStart).Replace('@', '-'));
-       Complex j = new Complex(temp, 0);
-       ClsPhrase p_b = new ClsPhrase(enumPhraseType.number, "", 0, 0, j, null);
-       Stack1.Push(p_b);
+       Stack1.Push(new ClsPhrase(enumPhraseType.number, "", 0, 0, new Complex(temp, 0), null));
       }
       catch (System.Exception te)
       {
@@ -383,9 +374,7 @@ namespace Valbefen.Math
       try
       {
        double temp = System.Convert.ToDouble(expr.Substring(numberStart, i - numberStart).Replace('@', '-'));
-       Complex j = new Complex(temp, 0);
-       ClsPhrase p_b = new ClsPhrase(enumPhraseType.number, "", 0, 0, j, null);
-       Stack1.Push(p_b);
+       Stack1.Push(new ClsPhrase(enumPhraseType.number, "", 0, 0, new Complex(temp, 0), null));
       }
       catch (System.Exception te)
       {
@@ -422,8 +411,7 @@ namespace Valbefen.Math
      if (!bFind && !char.IsWhiteSpace(tempchar1))
      {
       // Position in the message is 1-based.
-      string err = "从" + (i + 1) + "位开始的\"" + expr.Substring(i) + "\"不能识别";
-      throw new System.Exception(err);
+      throw new System.Exception("从" + (i + 1) + "位开始的\"" + expr.Substring(i) + "\"不能识别");
      }
 
     }
@@ -450,7 +438,6 @@ namespace Valbefen.Math
   {
    for (int j = 0; j < arrVarAndConst.Length; j++)
    {
-    int l = arrVarAndConst[j].StrRegex.Length;
     try
     {
      if (arrVarAndConst[j].StrRegex.ToLower() == strVarName.ToLower())
@@ -467,7 +454,6 @@ namespace Valbefen.Math
   {
    for (int j = 0; j < arrVarAndConst.Length; j++)
    {
-    int l = arrVarAndConst[j].StrRegex.Length;
     try
     {
      if (arrVarAndConst[j].StrRegex.ToLower() == strVarName.ToLower())
